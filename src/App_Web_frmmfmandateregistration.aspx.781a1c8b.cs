@@ -406,7 +406,7 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
                 string dest = "";
                 PdfReader reader = new PdfReader(src);
                 StringBuilder fieldNames = new StringBuilder();
-                foreach (DictionaryEntry element in reader.AcroFields.Fields)
+                foreach (KeyValuePair<string, AcroFields.Item> element in reader.AcroFields.Fields)
                 {
                     fieldNames.Append(element.Key.ToString() + System.Environment.NewLine);
                 }
@@ -454,7 +454,7 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
                 reader = new PdfReader(src);
                 PdfStamper stamp = new PdfStamper(reader, new FileStream(dest, FileMode.Create));
               AcroFields fields1 = stamp.AcroFields;
-                Dictionary<String, String> info = reader.Info;
+                System.util.INullValueDictionary<String, String> info = reader.Info;
 
                 fields1.SetField("txtUMRN", UMRNPDF);
                 fields1.SetField("txtBankCode", bankCodePDF);
