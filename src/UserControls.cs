@@ -1,4 +1,3 @@
-using System.Data;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
