@@ -173,5 +173,13 @@ public class MandateRegistrationTests
         Assert.Contains("Rupees One Crore Twenty Three Lakh Forty Five Thousand Six Hundred Seventy Eight and Fifty Paise Only", strText);
         Assert.Contains(DateTime.Today.ToString("dd MM yyyy"), strText);
         Assert.Contains(DateTime.Today.AddYears(99).ToString("dd MM yyyy"), strText);
+
+        //The download ends the response on its thread; the requests after it must not fail
+        await Get("/Admin/MF/frmMFMandateRegistration.aspx");
+        for (int i = 0; i < 20; i++)
+        {
+            await Post("__EVENTTARGET", "ddlBank", "ddlBank", "1");
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+        }
     }
 }

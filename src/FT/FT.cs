@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Threading;
 using System.Web;
 using System.Web.UI;
 
@@ -14,6 +15,14 @@ namespace FT
                 Response.Redirect(ConfigurationManager.AppSettings["LOGIN_URL"]);
             }
             base.OnPreInit(e);
+        }
+
+        //Under Mono a Response.End after a sent file (the mandate PDF) leaves its abort pending on the thread past Page's ResetAbort,
+        //to break a later request served by it: raise and reset it here, so the thread goes back clean
+        public override void ProcessRequest(HttpContext context)
+        {
+            base.ProcessRequest(context);
+            try { Thread.CurrentThread.Abort(); } catch (ThreadAbortException) { Thread.ResetAbort(); }
         }
 
         public static void ShowCustomizedErrorMessage(string strMessage, Page page, Type type)
