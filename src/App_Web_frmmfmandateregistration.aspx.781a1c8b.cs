@@ -230,7 +230,7 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
     {
         try
         {
-            GetClientMandateDetails();
+            if (!GetClientMandateDetails()) return;
 
             lblGroupId.Text = strGroupId;
             lblClientId.Text = strClientId;
@@ -253,7 +253,7 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
         }
     }
 
-    public void GetClientMandateDetails()
+    public bool GetClientMandateDetails()
     {
         try
         {
@@ -263,7 +263,7 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
                     (ClientIdSearchUC.GroupId.Trim().Length == 0 && ClientIdSearchUC.GroupId.Trim() != "Select"))
                 {
                     lblMsg1.Text = "GroupId or ClientId not Selected";
-                    return;
+                    return false;
                 }
 
                 strClientId = ClientIdSearchUC.ClientId.Trim();
@@ -271,7 +271,7 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
                 if (!ClientIdSearchUC.ValidateClientId(strClientId, strGroupId))
                 {
                     Lbldisp.Text = MsgManager.GetMsgCodeValue("WA287");
-                    return;
+                    return false;
                 }
 
                 strGroupId = ClientIdSearchUC.GroupId.Trim();
@@ -302,10 +302,12 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
             {
                 dblAmount = Convert.ToDouble(txtAmount.Text.Trim());
             }
+            return true;
         }
         catch (Exception ex)
         {
             ErrorLog.WriteLog("frmMFMandateRegistration.aspx", "GetClientMandateDetails", GenericConfigManager.EXCEPTION_STACKTRACE_STATUS, ex);
+            return false;
         }
     }
 
@@ -314,7 +316,7 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
         try
         {
             FT.MutualFundBL.MandateDetails md = new MandateDetails();
-            GetClientMandateDetails();
+            if (!GetClientMandateDetails()) return;
             md.ExchangeCode = (int)FT.MutualFundBL.MFEnums.ExchangeCode.BSE;
             md.MandateMode = ((int)FT.MutualFundBL.MFEnums.MandateMode.USER_REGISTRATION).ToString();            
             md.UserId = strClientId;

@@ -36,11 +36,11 @@ public class MandateRegistrationTests
     }
 
     //Client C1001 picks HDFC Bank and saves a mandate for its current account
-    async Task SaveMandate(string strMandateType, bool bUntilCancel = false)
+    async Task SaveMandate(string strMandateType, bool bUntilCancel = false, string strAmount = "12345678.50")
     {
         await SignIn("C1001", "G01", false);
         await Post("__EVENTTARGET", "ddlBank", "ddlBank", "1");
-        await Post("ddlMandateType", strMandateType, "ddlBank", "1", "ddlAccountNo", "50200087654321", "txtAmount", "12345678.50", "txtMICRCode", "400240015",
+        await Post("ddlMandateType", strMandateType, "ddlBank", "1", "ddlAccountNo", "50200087654321", "txtAmount", strAmount, "txtMICRCode", "400240015",
             "DateTimePickerUCTo$txtDate", "10-12-2027", "chkUntilCancel", bUntilCancel ? "on" : "", "btnsave", "Save");
     }
 
@@ -125,6 +125,10 @@ public class MandateRegistrationTests
         await SaveMandate("X");
         Assert.Equal(new[] { "G01", "C1001", "XSIP", "12345678.5", "HDFC Bank", "50200087654321", "HDFC0001234", "400240015", DateTime.Today.ToString("dd-MMM-yyyy"), "10-Dec-2027" },
             new[] { "lblGroupId", "lblClientId", "lblMandateType", "lblAmount", "lblBank", "lblAccountNo", "lblIFSCCode", "lblMICRCode", "lblFromDate", "lblToDate" }.Select(Field));
+
+        //An amount that is no number stays on the form, to be neither shown nor confirmed as 0
+        await SaveMandate("X", strAmount: "abc");
+        Assert.DoesNotContain("btnConfirm", strPage);
     }
 
     [Fact]
