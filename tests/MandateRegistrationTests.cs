@@ -129,6 +129,7 @@ public class MandateRegistrationTests
         //An amount that is no number stays on the form, to be neither shown nor confirmed as 0
         await SaveMandate("X", strAmount: "abc");
         Assert.DoesNotContain("btnConfirm", strPage);
+        Assert.Equal("abc", Field("txtAmount"));
     }
 
     [Fact]
