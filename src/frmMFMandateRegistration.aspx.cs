@@ -130,7 +130,6 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
             ClientIdSearchUC.ClearFields();
             lblMsg1.Text = "";
 
-            DateTime fromDate = DateTime.Today.AddMonths(Convert.ToInt32(MFConfigManager.MF_MANDATE_DEFAULT_MONTH_RANGE));
             DateTimePickerUCTo.Text = strdefaultToDate;
             ClientIdSearchUC.GroupIdControl.Focus();
             txtAmount.Text = string.Empty;
@@ -287,7 +286,7 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
             strFromDate = DateTime.Today.ToString("dd-MM-yyyy");
             if (chkUntilCancel.Checked)
             {
-                strToDate = MFCommonMethods.ConvertToNormalDate(strdefaultMaxToDate.ToString());
+                strToDate = MFCommonMethods.ConvertToNormalDate(strdefaultMaxToDate);
             }
             else
             {
@@ -296,8 +295,8 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
             strMandateType = ddlMandateType.SelectedItem.Text;
             strBank = ddlBank.SelectedItem.Text;
             strAccountNo = ddlAccountNo.SelectedItem.Text;
-            strIFSCcode = txtIFScCode.Text.Trim().ToString();
-            strMICRCode = txtMICRCode.Text.Trim().ToString();
+            strIFSCcode = txtIFScCode.Text.Trim();
+            strMICRCode = txtMICRCode.Text.Trim();
             if (!string.IsNullOrEmpty(txtAmount.Text.Trim()))
             {
                 dblAmount = Convert.ToDouble(txtAmount.Text.Trim());
@@ -379,9 +378,9 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
             ListItem selectItem = new ListItem("Select", "0");
             selectItem.Selected = true;
             ddlMandateType.Items.Add(selectItem);
-            ddlMandateType.Items.Add(new ListItem(MFConfigManager.MF_MANDATETYPE_ISIP_TEXT_FIELD, 'I'.ToString()));
-            ddlMandateType.Items.Add(new ListItem(MFConfigManager.MF_MANDATETYPE_XSIP_TEXT_FIELD, 'X'.ToString()));
-            ddlMandateType.Items.Add(new ListItem(MFConfigManager.MF_MANDATETYPE_ESIP_TEXT_FIELD, 'E'.ToString()));
+            ddlMandateType.Items.Add(new ListItem(MFConfigManager.MF_MANDATETYPE_ISIP_TEXT_FIELD, "I"));
+            ddlMandateType.Items.Add(new ListItem(MFConfigManager.MF_MANDATETYPE_XSIP_TEXT_FIELD, "X"));
+            ddlMandateType.Items.Add(new ListItem(MFConfigManager.MF_MANDATETYPE_ESIP_TEXT_FIELD, "E"));
         }
         catch (Exception ex)
         {
@@ -410,7 +409,7 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
                 StringBuilder fieldNames = new StringBuilder();
                 foreach (KeyValuePair<string, AcroFields.Item> element in reader.AcroFields.Fields)
                 {
-                    fieldNames.Append(element.Key.ToString() + System.Environment.NewLine);
+                    fieldNames.Append(element.Key + System.Environment.NewLine);
                 }
 
                 string fields = fieldNames.ToString();
@@ -430,7 +429,6 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
                 EmailPDF = GenericMethods.UnCompress((Byte[])dt.Rows[0]["sEmail"]);
                 AmountPDF = dt.Rows[0]["nAmount"].ToString();
                 AmountInWordsPDF = dt.Rows[0]["sAmountInWords"].ToString();
-                dt.Rows[0]["Date"].ToString();
                 
                 string day, month, year, startDay, startMonth, startYear, endDay, endMonth, endYear;
 
@@ -439,13 +437,11 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
                 month = chrDate[4].ToString() + chrDate[5].ToString();
                 year = chrDate[0].ToString() + chrDate[1].ToString() + chrDate[2].ToString() + chrDate[3].ToString();
 
-                dt.Rows[0]["StartDate"].ToString();
                 char[] chrStartDate = dt.Rows[0]["StartDate"].ToString().ToCharArray();
                 startDay = chrStartDate[6].ToString() + chrStartDate[7].ToString();
                 startMonth = chrStartDate[4].ToString() + chrStartDate[5].ToString();
                 startYear = chrStartDate[0].ToString() + chrStartDate[1].ToString() + chrStartDate[2].ToString() + chrStartDate[3].ToString();
 
-                dt.Rows[0]["EndDate"].ToString();
                 char[] chrEndDate = dt.Rows[0]["EndDate"].ToString().ToCharArray();
                 endDay = chrEndDate[6].ToString() + chrEndDate[7].ToString();
                 endMonth = chrEndDate[4].ToString() + chrEndDate[5].ToString();
