@@ -413,7 +413,7 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
                 }
 
                 string fields = fieldNames.ToString();
-                string UMRNPDF, bankAccountNoPDF, bankCodePDF, mobilePDF, clientPDF, authorizePDF, bankNamePDF, IFSCPDP, MICRPDF, ReferencePDF, uccPDF;
+                string UMRNPDF, bankAccountNoPDF, bankCodePDF, mobilePDF, clientPDF, authorizePDF, bankNamePDF, IFSCPDF, MICRPDF, ReferencePDF, uccPDF;
                 string EmailPDF, AmountInWordsPDF, AmountPDF;
                 UMRNPDF = dt.Rows[0]["UMRN"].ToString();
                 bankAccountNoPDF = dt.Rows[0]["sAccountNo"].ToString();
@@ -421,7 +421,7 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
                 clientPDF = dt.Rows[0]["sClientID"].ToString();
                 authorizePDF = dt.Rows[0]["Authorize"].ToString();
                 bankNamePDF = dt.Rows[0]["sBankName"].ToString();
-                IFSCPDP = dt.Rows[0]["sIFSCCode"].ToString();
+                IFSCPDF = dt.Rows[0]["sIFSCCode"].ToString();
                 MICRPDF = dt.Rows[0]["sMICRCode"].ToString();
                 ReferencePDF = dt.Rows[0]["sMandateId"].ToString();
                 uccPDF = dt.Rows[0]["sBSEUCC"].ToString();
@@ -460,7 +460,7 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
                 fields1.SetField("txtPhone", mobilePDF);
                 fields1.SetField("txtBankcAcNo", bankAccountNoPDF);
                 fields1.SetField("txtMICR", MICRPDF);
-                fields1.SetField("txtIFSC", IFSCPDP);
+                fields1.SetField("txtIFSC", IFSCPDF);
                 fields1.SetField("txtBankName", bankNamePDF);
                 fields1.SetField("txtReference1", ReferencePDF);
                 fields1.SetField("txtReference2", uccPDF);
