@@ -1,4 +1,3 @@
-using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using FT.GenericBL;
@@ -46,9 +45,4 @@ public class DateTimePickerUC : UserControl
 namespace FTWebControl
 {
     public class FTWebLabel : Label { }
-}
-
-namespace ASP
-{
-    public class global_asax : HttpApplication { }
 }

@@ -89,9 +89,9 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
     {
         get { return (System.Web.Profile.DefaultProfile)this.Context.Profile; }
     }
-    protected ASP.global_asax ApplicationInstance
+    protected HttpApplication ApplicationInstance
     {
-        get { return (ASP.global_asax)this.Context.ApplicationInstance; }
+        get { return this.Context.ApplicationInstance; }
     }
     protected void Page_Load(object sender, EventArgs e)
     {
