@@ -367,7 +367,7 @@ public class Admin_MF_frmMFMandateRegistration : FT.BasePage, System.Web.Session
         }
         catch (Exception ex)
         {
-            ErrorLog.WriteLog("frmMFMandateRegistration.aspx", "ConfirmMandateDetails", ex.Message);
+            ErrorLog.WriteLog("frmMFMandateRegistration.aspx", "btnEdit_Click", ex.Message);
         }
     }
     protected void BindMandateType()
